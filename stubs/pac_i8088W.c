@@ -34,6 +34,17 @@ static short find_module(int slot, Module **m)
     return 0;
 }
 
+static short find_channel(int slot, int ch, Channel **c)
+{
+    Module *m;
+    if (find_module(slot, &m))
+        return -1;
+    if (ch < 0 || ch > 7)
+        return -2;
+    *c = &m->ch[ch];
+    return 0;
+}
+
 short pac_i8088W_GetLibVersion(void)
 {
     return LIB_VERSION;
@@ -61,5 +72,122 @@ short pac_i8088W_Init(int slot)
         modules[slot].ch[i].burst = 1;
     }
     modules[slot].ready = 1;
+    return 0;
+}
+
+static double now(void)
+{
+    struct timespec t;
+    clock_gettime(CLOCK_MONOTONIC, &t);
+    return t.tv_sec + t.tv_nsec / 1e9;
+}
+
+static int is_active(Channel *c)
+{
+    return c->active && (c->continuous || now() < c->burst_end);
+}
+
+static void start(Channel *c, double at)
+{
+    c->active = 1;
+    c->burst_end = at + c->burst * 10.0 / c->deci_hz;
+}
+
+/* frequency and duty in 0.1 units: the module takes 1 Hz to 500 kHz and 0.1 % to 99.9 % */
+static short set_duty(int slot, int ch, double deci_hz, double deci_duty)
+{
+    Channel *c;
+    short rtn = find_channel(slot, ch, &c);
+    if (rtn)
+        return rtn;
+    if (deci_hz < 10 || deci_hz > 5000000 || deci_duty < 1 || deci_duty > 999)
+        return -3;
+    c->deci_hz = (unsigned int)deci_hz;
+    c->deci_duty = (unsigned short)deci_duty;
+    return 0;
+}
+
+short pac_i8088W_SetPWMDuty(int slot, int ch, unsigned int hz, unsigned short duty)
+{
+    return set_duty(slot, ch, hz * 10.0, duty * 10.0);
+}
+
+short pac_i8088W_SetPWMDuty_Deci(int slot, int ch, unsigned int deci_Hz, unsigned short deci_duty)
+{
+    return set_duty(slot, ch, deci_Hz, deci_duty);
+}
+
+short pac_i8088W_SetPWMDuty_Float(int slot, int ch, float f_hz, float f_duty)
+{
+    return set_duty(slot, ch, round(f_hz * 10.0), round(f_duty * 10.0));
+}
+
+short pac_i8088W_GetRealPWMDuty_Deci(int slot, int ch, unsigned int *deci_Hz, unsigned short *deci_duty)
+{
+    Channel *c;
+    short rtn = find_channel(slot, ch, &c);
+    if (rtn)
+        return rtn;
+    *deci_Hz = c->deci_hz;
+    *deci_duty = c->deci_duty;
+    return 0;
+}
+
+/* countMode: 1 continuous, 0 burst */
+short pac_i8088W_SetPWMCountMode(int slot, int ch, unsigned char countMode)
+{
+    Channel *c;
+    short rtn = find_channel(slot, ch, &c);
+    if (rtn)
+        return rtn;
+    if (countMode > 1)
+        return -3;
+    c->continuous = countMode;
+    return 0;
+}
+
+short pac_i8088W_SetBurstCount(int slot, int ch, unsigned short burstCount)
+{
+    Channel *c;
+    short rtn = find_channel(slot, ch, &c);
+    if (rtn)
+        return rtn;
+    if (burstCount == 0)
+        return -3;
+    c->burst = burstCount;
+    return 0;
+}
+
+short pac_i8088W_PWM_Start(int slot, int ch)
+{
+    Channel *c;
+    short rtn = find_channel(slot, ch, &c);
+    if (rtn)
+        return rtn;
+    start(c, now());
+    return 0;
+}
+
+short pac_i8088W_PWM_Stop(int slot, int ch)
+{
+    Channel *c;
+    short rtn = find_channel(slot, ch, &c);
+    if (rtn)
+        return rtn;
+    c->active = 0;
+    return 0;
+}
+
+short pac_i8088W_GetPWMActiveState(int slot, int *pwmOutputState, int *activeArray)
+{
+    Module *m;
+    int i;
+    if (find_module(slot, &m))
+        return -1;
+    *pwmOutputState = 0;
+    for (i = 0; i < 8; i++) {
+        activeArray[i] = is_active(&m->ch[i]);
+        *pwmOutputState |= activeArray[i] << i;
+    }
     return 0;
 }
