@@ -16,15 +16,11 @@ namespace Example
 
         static int Main(string[] args)
         {
-            if (args.Length != 4)
-            {
-                Console.WriteLine("usage: SLOT CH HZ DUTY");
-                return 1;
-            }
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             int slot = int.Parse(args[0]);
             int ch = int.Parse(args[1]);
-            float hz = float.Parse(args[2], CultureInfo.InvariantCulture);
-            float duty = float.Parse(args[3], CultureInfo.InvariantCulture);
+            float hz = float.Parse(args[2]);
+            float duty = float.Parse(args[3]);
 
             Console.WriteLine("LibVersion: {0}", pac8088W.LibVersion());
             Console.WriteLine("LibDate: {0}", pac8088W.LibDate().TrimEnd('\0'));
@@ -35,7 +31,7 @@ namespace Example
             uint deci_Hz = 0;
             ushort deci_duty = 0;
             if (Failed("GetRealPWMDuty_Deci", pac8088W.GetRealPWMDuty_Deci(slot, ch, ref deci_Hz, ref deci_duty))) return 1;
-            Console.WriteLine("Real PWM: {0} Hz, {1} %", (deci_Hz / 10.0).ToString(CultureInfo.InvariantCulture), (deci_duty / 10.0).ToString(CultureInfo.InvariantCulture));
+            Console.WriteLine("Real PWM: {0} Hz, {1} %", deci_Hz / 10.0, deci_duty / 10.0);
 
             if (Failed("PWM_Start", pac8088W.PWM_Start(slot, ch))) return 1;
             int state = 0, diVal = 0;

@@ -1,6 +1,5 @@
-/* Stand-in for ICP DAS's native pac_i8088W.dll and the i-8088W module it drives, written from the
-   DllImport declarations of pac_i8088WNet.cs: it simulates, in memory, one i-8088W in each slot 0-7,
-   each with 8 PWM channels and 8 digital inputs (read from the environment variable I8088W_DI).
+/* Stand-in for ICP DAS's native pac_i8088W.dll and the i-8088W module: it simulates, in memory, one
+   i-8088W in each slot 0-7, with 8 PWM channels and 8 digital inputs (from the variable I8088W_DI).
    Returns 0 on success, -1 for a slot outside 0-7 or not initialised with Init, -2 for a channel
    outside 0-7, -3 for a value the module does not take. */
 #include <math.h>
@@ -8,15 +7,12 @@
 #include <string.h>
 #include <time.h>
 
-#define LIB_VERSION 100
-#define FIRMWARE_VERSION 100
-
 typedef struct {
-    unsigned int deci_hz;      /* frequency in 0.1 Hz, 0 while none is set */
-    unsigned short deci_duty;  /* duty in 0.1 % */
+    unsigned int deci_hz;      /* 0.1 Hz, 0 while none is set */
+    unsigned short deci_duty;  /* 0.1 % */
     int active, continuous, sync, trigger;
     unsigned short burst;      /* pulses in a burst */
-    double burst_end;          /* burst mode: when the started output stops by itself */
+    double burst_end;          /* burst mode: when the output stops by itself */
 } Channel;
 
 typedef struct {
@@ -45,9 +41,12 @@ static short find_channel(int slot, int ch, Channel **c)
     return 0;
 }
 
+/* declares c, the channel ch of slot, or returns -1 or -2 */
+#define CHANNEL(slot, ch) Channel *c; short rtn = find_channel(slot, ch, &c); if (rtn) return rtn
+
 short pac_i8088W_GetLibVersion(void)
 {
-    return LIB_VERSION;
+    return 100;
 }
 
 void pac_i8088W_GetLibDate(char *libDate)
@@ -58,7 +57,7 @@ void pac_i8088W_GetLibDate(char *libDate)
 short pac_i8088W_GetFirmwareVersion(int slot)
 {
     Module *m;
-    return find_module(slot, &m) ? -1 : FIRMWARE_VERSION;
+    return find_module(slot, &m) ? -1 : 100;
 }
 
 short pac_i8088W_Init(int slot)
@@ -96,10 +95,7 @@ static void start(Channel *c, double at)
 /* frequency and duty in 0.1 units: the module takes 1 Hz to 500 kHz and 0.1 % to 99.9 % */
 static short set_duty(int slot, int ch, double deci_hz, double deci_duty)
 {
-    Channel *c;
-    short rtn = find_channel(slot, ch, &c);
-    if (rtn)
-        return rtn;
+    CHANNEL(slot, ch);
     if (deci_hz < 10 || deci_hz > 5000000 || deci_duty < 1 || deci_duty > 999)
         return -3;
     c->deci_hz = (unsigned int)deci_hz;
@@ -124,10 +120,7 @@ short pac_i8088W_SetPWMDuty_Float(int slot, int ch, float f_hz, float f_duty)
 
 short pac_i8088W_GetRealPWMDuty_Deci(int slot, int ch, unsigned int *deci_Hz, unsigned short *deci_duty)
 {
-    Channel *c;
-    short rtn = find_channel(slot, ch, &c);
-    if (rtn)
-        return rtn;
+    CHANNEL(slot, ch);
     *deci_Hz = c->deci_hz;
     *deci_duty = c->deci_duty;
     return 0;
@@ -136,10 +129,7 @@ short pac_i8088W_GetRealPWMDuty_Deci(int slot, int ch, unsigned int *deci_Hz, un
 /* countMode: 1 continuous, 0 burst */
 short pac_i8088W_SetPWMCountMode(int slot, int ch, unsigned char countMode)
 {
-    Channel *c;
-    short rtn = find_channel(slot, ch, &c);
-    if (rtn)
-        return rtn;
+    CHANNEL(slot, ch);
     if (countMode > 1)
         return -3;
     c->continuous = countMode;
@@ -148,10 +138,7 @@ short pac_i8088W_SetPWMCountMode(int slot, int ch, unsigned char countMode)
 
 short pac_i8088W_SetBurstCount(int slot, int ch, unsigned short burstCount)
 {
-    Channel *c;
-    short rtn = find_channel(slot, ch, &c);
-    if (rtn)
-        return rtn;
+    CHANNEL(slot, ch);
     if (burstCount == 0)
         return -3;
     c->burst = burstCount;
@@ -160,20 +147,14 @@ short pac_i8088W_SetBurstCount(int slot, int ch, unsigned short burstCount)
 
 short pac_i8088W_PWM_Start(int slot, int ch)
 {
-    Channel *c;
-    short rtn = find_channel(slot, ch, &c);
-    if (rtn)
-        return rtn;
+    CHANNEL(slot, ch);
     start(c, now());
     return 0;
 }
 
 short pac_i8088W_PWM_Stop(int slot, int ch)
 {
-    Channel *c;
-    short rtn = find_channel(slot, ch, &c);
-    if (rtn)
-        return rtn;
+    CHANNEL(slot, ch);
     c->active = 0;
     return 0;
 }
@@ -189,5 +170,79 @@ short pac_i8088W_GetPWMActiveState(int slot, int *pwmOutputState, int *activeArr
         activeArray[i] = is_active(&m->ch[i]);
         *pwmOutputState |= activeArray[i] << i;
     }
+    return 0;
+}
+
+short pac_i8088W_SetSyncChannel(int slot, int ch, short enBit)
+{
+    CHANNEL(slot, ch);
+    if (enBit < 0 || enBit > 1)
+        return -3;
+    c->sync = enBit;
+    return 0;
+}
+
+short pac_i8088W_GetSyncChannel(int slot, int ch, short **sycArr)
+{
+    CHANNEL(slot, ch);
+    (*sycArr)[0] = c->sync;
+    return 0;
+}
+
+/* starts (run 1) or stops (run 0) every channel of the slot's sync group at one instant */
+static short sync_run(int slot, int run)
+{
+    Module *m;
+    int i;
+    double at = now();
+    if (find_module(slot, &m))
+        return -1;
+    for (i = 0; i < 8; i++)
+        if (m->ch[i].sync) {
+            if (run)
+                start(&m->ch[i], at);
+            else
+                m->ch[i].active = 0;
+        }
+    return 0;
+}
+
+short pac_i8088W_Sync_Start(int slot)
+{
+    return sync_run(slot, 1);
+}
+
+short pac_i8088W_Sync_Stop(int slot)
+{
+    return sync_run(slot, 0);
+}
+
+/* triggerState: 0 none, 1 trigger start, 2 trigger stop */
+short pac_i8088W_SetHardwareTrigChannel(int slot, int ch, int triggerState)
+{
+    CHANNEL(slot, ch);
+    if (triggerState < 0 || triggerState > 2)
+        return -3;
+    c->trigger = triggerState;
+    return 0;
+}
+
+short pac_i8088W_GetHardwareTrigChannel(int slot, int ch, int *triggerState)
+{
+    CHANNEL(slot, ch);
+    *triggerState = c->trigger;
+    return 0;
+}
+
+short pac_i8088W_GetDI(int slot, int *diVal, int *diBitArr)
+{
+    Module *m;
+    int i;
+    const char *di = getenv("I8088W_DI");
+    if (find_module(slot, &m))
+        return -1;
+    *diVal = di ? strtol(di, NULL, 0) & 0xFF : 0;
+    for (i = 0; i < 8; i++)
+        diBitArr[i] = *diVal >> i & 1;
     return 0;
 }

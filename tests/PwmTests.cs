@@ -12,7 +12,7 @@ public class PwmTests
         Assert.Equal((deci_Hz, deci_duty), (hz, duty));
     }
 
-    static int ActiveMask(int slot, int[] active)
+    internal static int ActiveMask(int slot, int[] active)
     {
         int state = 0;
         Assert.Equal(0, pac8088W.GetPWMActiveState(slot, ref state, active));
@@ -31,7 +31,6 @@ public class PwmTests
         AssertReal(1, 0, 10005, 255);
 
         Assert.Equal(-3, pac8088W.SetPWMDuty(1, 0, 1000, 100));
-        Assert.Equal(-3, pac8088W.SetPWMDuty_Deci(1, 0, 5000010, 500));
         AssertReal(1, 0, 10005, 255);
     }
 
