@@ -51,7 +51,7 @@ short pac_i8088W_GetLibVersion(void)
 
 void pac_i8088W_GetLibDate(char *libDate)
 {
-    strncpy(libDate, __DATE__, 32);
+    strncpy(libDate, __DATE__ " " __TIME__, 32);
 }
 
 short pac_i8088W_GetFirmwareVersion(int slot)
@@ -182,10 +182,10 @@ short pac_i8088W_SetSyncChannel(int slot, int ch, short enBit)
     return 0;
 }
 
-short pac_i8088W_GetSyncChannel(int slot, int ch, short **sycArr)
+short pac_i8088W_GetSyncChannel(int slot, int ch, short *sycArr)
 {
     CHANNEL(slot, ch);
-    (*sycArr)[0] = c->sync;
+    sycArr[0] = c->sync;
     return 0;
 }
 

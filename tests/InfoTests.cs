@@ -13,7 +13,7 @@ public class InfoTests
         Assert.True(pac8088W.LibVersion() > 0);
         string date = pac8088W.LibDate().TrimEnd('\0').Replace("  ", " ");
         DateTime built = File.GetLastWriteTime(Path.Combine(AppContext.BaseDirectory, "libpac_i8088W.dll.so"));
-        Assert.Equal(built.Date, DateTime.ParseExact(date, "MMM d yyyy", CultureInfo.InvariantCulture));
+        Assert.Equal(built.Date, DateTime.ParseExact(date, "MMM d yyyy HH:mm:ss", CultureInfo.InvariantCulture).Date);
 
         Assert.Equal(-1, pac8088W.FirmwareVersion(7));
         Assert.Equal(0, pac8088W.Init(7));

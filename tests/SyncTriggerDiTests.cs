@@ -10,8 +10,9 @@ public class SyncTriggerDiTests
 
     static short Sync(int slot, int ch)
     {
-        short[] syc = new short[1];
+        short[] syc = new short[8], mine = syc;
         Assert.Equal(0, pac8088W.GetSyncChannel(slot, ch, ref syc));
+        Assert.Same(mine, syc);
         return syc[0];
     }
 

@@ -45,7 +45,7 @@ namespace pac8088WNet
             public static extern short pac_i8088W_SetSyncChannel(int slot, int ch, short enBit);
 
             [DllImport("pac_i8088W.dll", EntryPoint = "pac_i8088W_GetSyncChannel")]
-            public static extern short pac_i8088W_GetSyncChannel(int slot, int ch, ref short[] sycArr);
+            public static extern short pac_i8088W_GetSyncChannel(int slot, int ch, short[] sycArr);
             
             [DllImport("pac_i8088W.dll", EntryPoint = "pac_i8088W_Sync_Start")]
             public static extern short pac_i8088W_Sync_Start(int slot);
@@ -95,7 +95,7 @@ namespace pac8088WNet
 
         private static string AscArr2Str(byte[] b)
         {
-            return Encoding.Unicode.GetString(Encoding.Convert(Encoding.ASCII, Encoding.Unicode, b), 0, b.Length);
+            return Encoding.Unicode.GetString(Encoding.Convert(Encoding.ASCII, Encoding.Unicode, b), 0, b.Length * 2);
         }
         public static string Arr2Str(byte[] buffer)
         {
@@ -147,7 +147,7 @@ namespace pac8088WNet
         }
         public static short GetSyncChannel(int slot, int ch, ref short[] sycArr)
         {
-            return LANNOTRA.pac_i8088W_GetSyncChannel(slot, ch, ref sycArr);
+            return LANNOTRA.pac_i8088W_GetSyncChannel(slot, ch, sycArr);
         }
 
         public static short Sync_Start(int slot)
