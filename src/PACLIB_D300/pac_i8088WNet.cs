@@ -99,8 +99,7 @@ namespace pac8088WNet
         }
         public static string Arr2Str(byte[] buffer)
         {
-            UnicodeEncoding ue = new UnicodeEncoding();
-            return ue.GetString(buffer, 0, buffer.Length);
+            return Encoding.Unicode.GetString(buffer, 0, buffer.Length);
         }
 
         public static short SetPWMDuty(int slot, int ch, uint hz, ushort duty)
