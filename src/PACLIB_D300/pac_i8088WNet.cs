@@ -171,9 +171,7 @@ namespace pac8088WNet
 
         public static short GetDI(int slot, ref int diVal, int[] diBitArr)
         {
-            short rtn = -1;
-            rtn = LANNOTRA.pac_i8088W_GetDI(slot, ref diVal, diBitArr);
-            return rtn;            
+            return LANNOTRA.pac_i8088W_GetDI(slot, ref diVal, diBitArr);
         }
 
         public static short GetPWMActiveState(int slot, ref int pwmOutputState, int[] activeArray)
